@@ -327,10 +327,10 @@ public class GameController : MonoBehaviour
     private void ChooseArenaSetup()
     {
         // Random.Range with int arguments excludes the upper bound, so tempResult is
-        // 0..sceneSetups-1 and is mapped to a 1-based arena index below.
-        int tempResult = UnityEngine.Random.Range(0, rooms.sceneSetups);
+        // a 1-based arena index, 1..sceneSetups.
+        int tempResult = UnityEngine.Random.Range(1, rooms.sceneSetups + 1);
         // If the same arena repeats twice in a row, the pick is remapped through a fixed table to
-        // avoid a third repeat. This compares the previous 1-based index with a 0-based pick.
+        // avoid a third repeat.
         if((dm.curArenaTheSame) && (dm.curArenaIndex == tempResult))
         {
             if(dm.curArenaIndex == 1)
@@ -367,7 +367,7 @@ public class GameController : MonoBehaviour
             dm.curArenaIndex = 1;
         }else
         {
-            dm.curArenaIndex = tempResult + 1;
+            dm.curArenaIndex = tempResult;
         }
         if(dm.curArenaIndex == 1)
         {

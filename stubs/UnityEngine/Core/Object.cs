@@ -165,6 +165,8 @@ namespace UnityEngine
             foreach (Transform ch in go.transform.children) Collect(ch.gameObject, list, inactive);
         }
 
+        public T GetComponentInParent<T>() where T : class => transform.GetComponentInParent<T>();
+
         public T GetComponentInChildren<T>(bool includeInactive = false) where T : class
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);

@@ -1,0 +1,9 @@
+/// <summary>
+/// Curve shape of an Animator2d ease.
+/// </summary>
+public enum Graph
+{
+    Pow,
+    Sqrt,
+    Circle
+}

@@ -26,7 +26,7 @@ namespace UnityEngine
             Quaternion worldRot = srcGo.transform.rotation;
             Vector3 worldScale = srcGo.transform.lossyScale;
             GameObject root = CloneTree(srcGo, map);
-            foreach (var kv in map)
+            foreach (var kv in new List<KeyValuePair<object, object>>(map))
             {
                 if (kv.Value is Component c && !(c is Transform)) CopyFields(c, c.GetType(), typeof(Component), map);
             }

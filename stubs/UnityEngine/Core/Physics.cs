@@ -22,6 +22,7 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
+        public float maxAngularVelocity { get; set; } = 7f;
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -42,6 +43,7 @@ namespace UnityEngine
             Vector3 r = worldPoint - worldCenterOfMass;
             float torque = r.x * dv.y - r.y * dv.x;
             angularVelocity += new Vector3(0, 0, torque / Inertia());
+            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
         }
 
         Vector3 Change(Vector3 force, ForceMode mode)

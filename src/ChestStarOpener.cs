@@ -135,7 +135,7 @@ public class ChestStarOpener : MonoBehaviour
 
 	public void ClaimGift()
 	{
-		startCanvasController.GetStarsGift(claimBtnGO.transform, giftState != 2, coinsAmmount);
+		startCanvasController.GetStarsGift(claimBtnGO.transform, giftState == 2, coinsAmmount);
 	}
 
 	private void AppearGift()

@@ -290,6 +290,8 @@ public class JobTests : GameTest
         {
             UnityEngine.Purchasing.StoreStandIn.AnswerPaidForTests = true;
             G.Do("click OpenCoins", "click BuyWeekSubscribe");
+            Assert.Contains("InAppScreen/Text: Connecting to the store...", G.Do("show"));
+            G.Do("wait 0.5");
         }
         finally
         {

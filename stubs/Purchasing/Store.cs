@@ -3,6 +3,7 @@
 // Every purchase and restore is answered unpaid; only a test's own AnswerPaidForTests = true
 // makes it answer paid.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -79,8 +80,11 @@ namespace UnityEngine.Purchasing
             {
                 product.hasReceipt = true;
             }
-            Debug.Log("Store: purchase " + productId + (paid ? " paid" : " failed"));
-            done(product, paid);
+            Later(() =>
+            {
+                Debug.Log("Store: purchase " + productId + (paid ? " paid" : " failed"));
+                done(product, paid);
+            });
         }
 
         // done(restored); paid, every non-consumable and subscription is owned (hasReceipt).
@@ -91,8 +95,30 @@ namespace UnityEngine.Purchasing
             {
                 Products.ForEach(p => p.hasReceipt = p.definition.type != ProductType.Consumable);
             }
-            Debug.Log("Store: restore " + (paid ? "done" : "failed, nothing restored"));
-            done(paid);
+            Later(() =>
+            {
+                Debug.Log("Store: restore " + (paid ? "done" : "failed, nothing restored"));
+                done(paid);
+            });
+        }
+
+        // The store's dialog answers half a second later, as a phone's does.
+        static void Later(Action answer)
+        {
+            GameObject go = new GameObject("StoreStandIn");
+            Object.DontDestroyOnLoad(go);
+            go.AddComponent<Answer>().StartCoroutine(AnswerLater(go, answer));
+        }
+
+        static IEnumerator AnswerLater(GameObject go, Action answer)
+        {
+            yield return new WaitForSecondsRealtime(0.5f);
+            Object.Destroy(go);
+            answer();
+        }
+
+        class Answer : MonoBehaviour
+        {
         }
     }
 }

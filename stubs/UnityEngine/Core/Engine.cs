@@ -33,9 +33,14 @@ namespace UnityEngine
         public static int CurrentScene { get; private set; } = -1;
         public static string CurrentSceneName => scenes.TryGetValue(CurrentScene, out var s) ? s.name : "";
 
+        // A fresh engine: every object is destroyed (OnDisable, OnDestroy), so scripts leave static events.
         public static void Reset()
         {
-            foreach (GameObject go in objects) MarkDestroyed(go);
+            deferActivation = false;
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (!go.destroyed && go.transform.parentRef == null) DestroyNow(go);
+            }
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
@@ -56,12 +61,6 @@ namespace UnityEngine
             Physics.Reset();
             PlayerPrefs.Reload();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        }
-
-        static void MarkDestroyed(GameObject go)
-        {
-            go.destroyed = true;
-            foreach (Component c in go.components) c.destroyed = true;
         }
 
         public static void RegisterScene(int index, string name, Action build) => scenes[index] = (name, build);

@@ -16,7 +16,7 @@ public abstract class GameTest : IDisposable
 {
     public void Dispose()
     {
-        Assert.Empty(G.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:")));
+        Assert.DoesNotContain(G.Log, l => l.StartsWith("Exception:") || l.StartsWith("Error:"));
     }
 }
 

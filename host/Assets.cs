@@ -179,16 +179,17 @@ namespace Host
             }
 
             // Level bands: the height in floors, every how many floors ammo lies, and which
-            // section types a floor picks (cumulative percents). Level 1 is one floor.
+            // section types a floor picks (cumulative percents). Each height keeps the three star
+            // floors GameController picks inside the level.
             s.sectionSettings = new SectionSettings[]
             {
-                Band("First", 1, 1, 1, 1, new[] { 1 }, new[] { 100 }),
-                Band("Easy", 2, 5, 3, 2, new[] { 1, 2 }, new[] { 60, 100 }),
-                Band("Normal", 6, 20, 5, 2, new[] { 1, 2, 3 }, new[] { 40, 80, 100 }),
-                Band("Hard", 21, 40, 8, 3, new[] { 1, 2, 3 }, new[] { 30, 65, 100 }),
+                Band("First", 1, 1, 9, 1, new[] { 1 }, new[] { 100 }),
+                Band("Easy", 2, 5, 9, 2, new[] { 1, 2 }, new[] { 60, 100 }),
+                Band("Normal", 6, 20, 9, 2, new[] { 1, 2, 3 }, new[] { 40, 80, 100 }),
+                Band("Hard", 21, 40, 9, 3, new[] { 1, 2, 3 }, new[] { 30, 65, 100 }),
                 Band("Harder", 41, 60, 10, 3, new[] { 1, 2, 3 }, new[] { 20, 60, 100 }),
                 Band("Expert", 61, 81, 12, 3, new[] { 2, 3, 1 }, new[] { 40, 90, 100 }),
-                Band("Endless", 82, 200, 14, 4, new[] { 2, 3, 1 }, new[] { 45, 90, 100 }),
+                Band("Endless", 82, 200, 15, 4, new[] { 2, 3, 1 }, new[] { 45, 90, 100 }),
             };
             return s;
         }
@@ -249,8 +250,8 @@ namespace Host
             Build.Set(m.jumper, "mesh", m.jumper.transform.Find("Model").GetComponent<MeshRenderer>());
             Build.Set(m.jumper, "speed", 5f);
 
-            m.balk = Pickup<Balk>("Balk", ObjectController.ObjectType.Balk, new Vector3(1f, 1f, 1f), false, a.ObjectMat);
-            m.fliper = Pickup<Flipper>("Flipper", ObjectController.ObjectType.Flipper, new Vector3(1.6f, 0.3f, 1f), false, a.ObjectMat);
+            m.balk = Pickup<Balk>("Balk", ObjectController.ObjectType.Balk, new Vector3(1f, 1f, 10f), false, a.ObjectMat);
+            m.fliper = Pickup<Flipper>("Flipper", ObjectController.ObjectType.Flipper, new Vector3(1.6f, 0.3f, 10f), false, a.ObjectMat);
             Rigidbody frb = m.fliper.gameObject.AddComponent<Rigidbody>();
             frb.isKinematic = true;
             Build.Set(m.fliper, "rb", frb);
@@ -313,7 +314,7 @@ namespace Host
         {
             GameObject root = Build.Prefab("Mover_" + length);
             GameObject platform = Build.Node(root.transform, "Platform");
-            platform.AddComponent<BoxCollider>().size = new Vector3(length, 0.4f, 1f);
+            platform.AddComponent<BoxCollider>().size = new Vector3(length, 0.4f, 10f);
             platform.AddComponent<MeshRenderer>().sharedMaterial = mat;
             Mover mv = root.AddComponent<Mover>();
             mv.objType = type;
@@ -328,12 +329,12 @@ namespace Host
         {
             GameObject root = Build.Prefab((two ? "RotatorTwo_" : "Rotator_") + length);
             GameObject arm = Build.Node(root.transform, "Arm");
-            arm.AddComponent<BoxCollider>().size = new Vector3(length, 0.3f, 1f);
+            arm.AddComponent<BoxCollider>().size = new Vector3(length, 0.3f, 10f);
             arm.AddComponent<MeshRenderer>().sharedMaterial = mat;
             if (two)
             {
                 GameObject arm2 = Build.Node(root.transform, "Arm2");
-                arm2.AddComponent<BoxCollider>().size = new Vector3(0.3f, length, 1f);
+                arm2.AddComponent<BoxCollider>().size = new Vector3(0.3f, length, 10f);
                 arm2.AddComponent<MeshRenderer>().sharedMaterial = mat;
             }
             Rotator r = root.AddComponent<Rotator>();

@@ -207,6 +207,7 @@ public class ContinueController : MonoBehaviour {
                 noBtnRT.position = buyBtnRT.position;
 
                 // Treated as a failed video, which restarts the countdown through AppearAfterShop.
+                closerImage.DOKill();
                 WatchRewardADFinished(false);
             }
         }

@@ -4,6 +4,7 @@
 /// </summary>
 public enum ObjectType
 {
+    Balk = 3,
     Mover2 = 4,
     Mover3 = 5,
     Mover4 = 6,
@@ -14,6 +15,5 @@ public enum ObjectType
     RotatorTwo3 = 11,
     RotatorTwo4 = 12,
     Jumper = 13,
-    Fliper = 14,
-    Balk = 15
+    Fliper = 14
 }

@@ -7,7 +7,8 @@ using System.Collections.Generic;
 ///   gun1  4 skins   gun2  4 skins   gun3  4 skins
 ///   gun4  4 skins   gun5  4 skins   gun6  4 skins
 /// "name_GUN" is "force,bullets,speed" (force and bullets whole numbers, speed in seconds between
-/// shots); "name_SKINS" has one entry per skin: "free", or "coins" and the price.
+/// shots); "name_SKINS" has one entry per skin: "free", "coins" and the price, or "locked" (not
+/// sold, not in the star chest).
 /// </summary>
 public static class RSettings
 {
@@ -37,7 +38,7 @@ public static class RSettings
         { "gun5_GUN", "12,12,0.15" },
         { "gun5_SKINS", "coins600,coins800,coins1000,coins1500" },
         { "gun6_GUN", "18,5,0.4" },
-        { "gun6_SKINS", "coins800,coins1000,coins1500,coins2000" }
+        { "gun6_SKINS", "locked,locked,locked,locked" }
     };
 
     /// <summary>

@@ -94,9 +94,7 @@ public class Section
                 else if (index == MapLayers.Balk)
                 {
                     Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                    // 15 is ObjectType.Star in the enum order, not Balk; the number is used as it
-                    // stands.
-                    go.Add(1, 15);
+                    go.Add(1, 3);
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                     go.Add(3, new Vector3(0f, 0f, 0f));
                     sectionObjects.Add(go);

@@ -155,7 +155,8 @@ public class JobTests : GameTest
         G.Do("tap", "wait 0.3");
         Assert.NotEqual(frozen, P.Gun.transform.position);
         Assert.Null(G.Text("GameCanvas/TutorTap/Text"));
-        Assert.True(G.Until(() => G.Active("GiraMarker") != null, 6));
+        P.Play(() => G.Active("GiraMarker") != null, 6);
+        Assert.NotNull(G.Active("GiraMarker"));
     }
 
     [Fact]

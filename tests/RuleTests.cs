@@ -68,6 +68,15 @@ public class RuleTests : GameTest
         Assert.Equal(100, G.Dm.curCoins);
 
         G.Menu((Done, 1));
+        P.Enter();
+        Assert.True(P.Fall());
+        G.Do("net off", "wait 3.5", "click WatchAD", "wait 5");
+        Assert.False(G.Button("WatchAD"));
+        Assert.Equal(2, Engine.CurrentScene);
+        Assert.NotNull(G.Text(P.Title));
+        Assert.True(G.Until(() => Engine.CurrentScene == 1, 3));
+
+        G.Menu((Done, 1));
         G.Do("net off");
         P.Enter();
         Assert.True(P.Fall());
@@ -161,7 +170,7 @@ public class RuleTests : GameTest
         Assert.Equal("GUN" + (gun + 1), G.Text("StartCanvas/Guns/GunName"));
 
         var prefs = new List<(string, object)> { (Done, 1), ("curChestStars", 10), ("starChestCount", 1) };
-        for (int g = 0; g < RSettings.GunsCount; g++)
+        for (int g = 0; g < RSettings.GunsCount - 1; g++)
         {
             for (int k = 0; k < 4; k++)
             {
@@ -177,6 +186,20 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Stars_ALevelOfEveryBandPlacesItsThreeStarsInsideTheTower()
+    {
+        foreach (int level in new[] { 1, 2, 6, 21, 41, 61, 83 })
+        {
+            G.Menu((Done, 1), ("curLevel", level - 1));
+            P.Enter();
+            // Stars wait at x 50 until their floor places them.
+            Func<bool> placed = () => Engine.Live<Star>().Count(s => s.transform.position.x < 10) == 3;
+            P.Play(placed, 30);
+            Assert.True(placed(), "level " + level);
+        }
+    }
+
+    [Fact]
     public void SectionMap_PutsEveryTileAndObjectFromTheRightPoolInPlace()
     {
         G.Menu((Done, 1));
@@ -186,6 +209,8 @@ public class RuleTests : GameTest
             + "{\"name\":\"Balka1\",\"x\":96,\"y\":96,\"properties\":{\"Distance\":4,\"Speed\":-2,\"Sleep\":1,\"Angle\":90}}]}]}";
         Host.GameHost.Assets.Sections.AllSections = Enumerable.Range(1, 3)
             .Select(t => new SectionsSettings { sectionsType = new[] { new TextAsset(map) { name = "Section_" + t + "_1" } } }).ToArray();
+        // A level of one floor puts its first star on that floor.
+        Host.GameHost.Assets.Sections.sectionSettings[0].levelHeight = 1;
         P.Enter();
         // The map's one floor sits on the wall at y 12; row 0 of a 4-row map is 4 above it.
         string[] expected =

@@ -1,4 +1,7 @@
-// One short test a job of DESIGN.md, driven through the host's scenes as a player drives them.
+// One short test a job: 1 start, 2 menu, 3 play, 4 finish, 5 continue, 6 tutorial, 7 lost focus, 8 settings,
+// 9 coin shops, 10 guns, 11 free gift chest, 12 star chest, 13 membership, back key, review prompts, cloud merge
+// and level change (14, the components no scene calls, is in ComponentTests); driven through the host's scenes
+// as a player drives them.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using ELBELIA.TimeManagerSingleton;
 using UnityEngine;
@@ -129,10 +127,7 @@ public class RuleTests : GameTest
             G.Bare();
             if (!server)
             {
-                TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-                closed.Start();
-                WWW.HostMap["unblip.com"] = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port;
-                closed.Stop();
+                G.Do("net off");
             }
             TimeManager tm = TimeManager.Instance;
             Assert.Equal(-1, tm.ElapsedTimeForKey("k"));

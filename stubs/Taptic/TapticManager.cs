@@ -8,9 +8,7 @@ public enum ImpactFeedback
 
 public enum TapticNotification
 {
-    Success,
-    Warning,
-    Error
+    Warning
 }
 
 public static class TapticManager

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW. The GET is made at construction (short timeout) to a host mapped in
-// HostMap, as a hosts file would; any other host is not asked and gives "". isDone turns true only
-// from the next frame on, so a caller that retries at once cannot recurse within one frame.
+// HostMap, as a hosts file would; any other host, or any while the phone is offline, is not asked
+// and gives "". isDone turns true only from the next frame on, so a caller that retries at once
+// cannot recurse within one frame.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -31,6 +32,11 @@ namespace UnityEngine
             madeAt = Time.frameCount;
             text = "";
             Uri uri = new Uri(url);
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                Debug.Log("WWW: offline, " + uri.Host + " not asked");
+                return;
+            }
             string baseAddress;
             if (!HostMap.TryGetValue(uri.Host, out baseAddress))
             {

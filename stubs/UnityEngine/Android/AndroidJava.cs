@@ -38,11 +38,6 @@ namespace UnityEngine
             Invoke(methodName, BindingFlags.InvokeMethod, args);
         }
 
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            return Wrap<T>(Invoke(methodName, BindingFlags.InvokeMethod, args));
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             return Wrap<T>(Invoke(fieldName, BindingFlags.GetField, new object[0]));

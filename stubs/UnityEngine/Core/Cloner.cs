@@ -59,7 +59,6 @@ namespace UnityEngine
             GameObject dst = new GameObject(src.name, true);
             map[src] = dst;
             dst.tag = src.tag;
-            dst.layer = src.layer;
             dst.activeSelfFlag = src.activeSelfFlag;
             foreach (Component c in src.components)
             {

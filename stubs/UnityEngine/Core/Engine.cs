@@ -14,7 +14,6 @@ namespace UnityEngine
         public static Action<float> TweenTick;
         public static Action<string> Log = Console.WriteLine;
         public static bool QuitRequested;
-        public static Action OnQuit;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -31,7 +30,6 @@ namespace UnityEngine
         static double fixedAccumulator;
 
         public static int CurrentScene { get; private set; } = -1;
-        public static string CurrentSceneName => scenes.TryGetValue(CurrentScene, out var s) ? s.name : "";
 
         // A fresh engine: every object is destroyed (OnDisable, OnDestroy), so scripts leave static events.
         public static void Reset()
@@ -55,7 +53,6 @@ namespace UnityEngine
             CurrentScene = -1;
             TweenTick = null;
             QuitRequested = false;
-            OnQuit = null;
             Time.ResetClock();
             Input.EndFrame();
             Physics.Reset();
@@ -334,11 +331,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void Frames(int n)
-        {
-            for (int i = 0; i < n && !QuitRequested; i++) Frame();
-        }
-
         static void StartPass()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -411,7 +403,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static bool HasMethod(Component c, string name, int argCount) => Find(c.GetType(), name, argCount) != null;
 
         public static object Call(Component c, string name, params object[] args)
         {
@@ -506,7 +497,6 @@ namespace UnityEngine
                 }
                 else if (w is Coroutine other && !other.done) continue;
                 else if (w is AsyncOperation op && !op.isDone) continue;
-                else if (w is CustomYieldInstruction cy && cy.keepWaiting) continue;
                 Step(co);
                 if (co.done) coroutines.Remove(co);
             }
@@ -516,8 +506,6 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour mb, string name) =>
             invokes.RemoveAll(i => i.mb == (object)mb && (name == null || i.name == name));
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name) => invokes.Exists(i => i.mb == (object)mb && i.name == name);
 
         static void InvokePass()
         {
@@ -538,20 +526,11 @@ namespace UnityEngine
         public static void Quit()
         {
             QuitRequested = true;
-            OnQuit?.Invoke();
         }
     }
 
     public class YieldInstruction
     {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -576,9 +555,5 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics engine, kept plain: bodies fall and move by their velocity, forces change velocity and the
+// Stand-in for Unity's physics engine, kept plain: bodies fall and move by their velocity, impulses change velocity and the
 // spin about z, colliders overlap as boxes and send trigger and collision messages. No collision response.
 using System;
 using System.Collections.Generic;
@@ -7,10 +7,7 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 
     public class Rigidbody : Component
@@ -29,32 +26,21 @@ namespace UnityEngine
 
         public void MovePosition(Vector3 p) => transform.position = p;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
-            velocity += Change(force, mode);
+            velocity += force / mass;
         }
 
-        public void AddForceAtPosition(Vector3 force, Vector3 worldPoint, ForceMode mode = ForceMode.Force)
+        public void AddForceAtPosition(Vector3 force, Vector3 worldPoint, ForceMode mode)
         {
             if (isKinematic) return;
-            Vector3 dv = Change(force, mode);
+            Vector3 dv = force / mass;
             velocity += dv;
             Vector3 r = worldPoint - worldCenterOfMass;
             float torque = r.x * dv.y - r.y * dv.x;
             angularVelocity += new Vector3(0, 0, torque / Inertia());
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
-        }
-
-        Vector3 Change(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Impulse: return force / mass;
-                case ForceMode.VelocityChange: return force;
-                case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
-                default: return force / mass * Time.fixedDeltaTime;
-            }
         }
 
         // Moment about z per unit mass, from the body's box collider (a unit box when it has none).
@@ -110,10 +96,6 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics
@@ -157,8 +139,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        Notify(a, "OnCollisionEnter", new Collision { collider = b }, ra);
-                        Notify(b, "OnCollisionEnter", new Collision { collider = a }, rb);
+                        Notify(a, "OnCollisionEnter", new Collision(), ra);
+                        Notify(b, "OnCollisionEnter", new Collision(), rb);
                     }
                 }
             }

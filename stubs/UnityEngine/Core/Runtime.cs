@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -39,17 +38,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Mouse0 = 323
-    }
-
-    public struct Touch
-    {
-        public Vector2 position;
+        Escape = 27
     }
 
     public static class Input
@@ -64,7 +53,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButton(int button) => button == 0 && touches > 0;
 
         // The host's input, each for one frame: a finger on the screen (began marks its first frame), a key, a click.
         public static void SimulateTouch(bool began = true)
@@ -122,17 +110,12 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void SetInt(string key, int value) => Values[key] = JsonSerializer.SerializeToElement(value);
-        public static void SetFloat(string key, float value) => Values[key] = JsonSerializer.SerializeToElement(value);
         public static void SetString(string key, string value) => Values[key] = JsonSerializer.SerializeToElement(value ?? "");
 
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
 
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
@@ -158,8 +141,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static string version => "1.0";
         public static string identifier => "com.game.gunup";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string persistentDataPath => Path.GetFullPath(Engine.DataPath);
@@ -172,20 +153,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Log?.Invoke(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Engine.Log?.Invoke("Warning: " + message);
         public static void LogError(object message) => Engine.Log?.Invoke("Error: " + message);
         public static void LogException(Exception e) => Engine.Log?.Invoke("Exception: " + e);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     // TextAssets from the Resources folder beside the game's assembly, by name without extension.
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(TextAsset));
-
         public static Object Load(string path, Type type)
         {
             if (!typeof(TextAsset).IsAssignableFrom(type) && type != typeof(Object)) return null;
@@ -261,7 +236,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex, null);
-        public static void LoadScene(string sceneName) => Engine.RequestScene(Engine.SceneIndex(sceneName), null);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {

@@ -8,10 +8,6 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        protected virtual void Awake()
-        {
-        }
-
         protected virtual void OnEnable()
         {
         }

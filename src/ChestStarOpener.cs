@@ -162,7 +162,7 @@ public class ChestStarOpener : MonoBehaviour
 
 				for(int j = 0; j < guns.guns[i].skins.Length; j++) //Проверка на закрытость
 				{
-					if (skinsExceptions[j].Contains("coins") && DataManager.instance.GetGunSkin(globalIndex, j) == 0)
+					if (skinsExceptions[j].Contains("coins") && DataManager.instance.GetGunSkin(i, j) == 0)
 					{
 						notOpenExceptions.Add(i + "-" + j);
 					}

@@ -170,6 +170,7 @@ public class GameController : MonoBehaviour
     [SerializeField]
     private GiraNotif giraNotif;
     private bool stoneActive;
+    private Coroutine stoneCoroutine;
     private Jumper tempJumper;
 
     private bool firstTap;
@@ -1286,14 +1287,18 @@ public class GameController : MonoBehaviour
         {
             firstTap = true;
             gUI.RemoveTutor();
+            if (stoneCoroutine != null)
+            {
+                StopCoroutine(stoneCoroutine);
+            }
             if ((gType == GameType.Random))
             {
                 stoneActive = true;
-                StartCoroutine(StoneThrowerCoroutine());
+                stoneCoroutine = StartCoroutine(StoneThrowerCoroutine());
             }else if ((gType == GameType.Maps) && lg.giraOnLevel)
             {
                 stoneActive = true;
-                StartCoroutine(StoneThrowerCoroutine());
+                stoneCoroutine = StartCoroutine(StoneThrowerCoroutine());
             }
         }
         if (unlimitBullets)

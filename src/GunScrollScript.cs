@@ -67,6 +67,7 @@ public class GunScrollScript : MonoBehaviour
 
     public void ResetDrugging() {
         speed = 0f;
+        stopDeg = this.gameObject.transform.eulerAngles.y;
         scrollState = ScrollState.Idle;
     }
 

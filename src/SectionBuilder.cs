@@ -37,6 +37,7 @@ public class SectionBuilder : MonoBehaviour
         {
             DestroyImmediate(transform.GetChild(0).gameObject);
         }
+        sectionClass.bulletPos.Clear();
 
         // Layer 0 is read as the tile grid and layer 1 as the object layer, so the JSON must keep
         // that layer order.
@@ -170,8 +171,7 @@ public class SectionBuilder : MonoBehaviour
 
     private void CreateBulletPos(int x, int y)
     {
-        // Positions are appended and never cleared here, so running the build twice adds the same
-        // points twice.
+        // Positions are appended here; GenerateLvl clears them before each build.
         sectionClass.bulletPos.Add(new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 0));
     }
 

@@ -7,8 +7,8 @@ static class SpecialOffers {
     static char fieldSeperator = ';';
 
 	/// <summary>
-	/// Loads the "Offers" text asset from Resources. The first line is skipped as a header, and
-	/// each later line must be "level;text".
+	/// Loads the "Offers" text asset from Resources. The first line is skipped as a header, as are
+	/// empty lines, and each other line must be "level;text".
 	/// </summary>
 	public static List<Hashtable> readOffers() {
 
@@ -20,7 +20,7 @@ static class SpecialOffers {
 
         int iRec = 0;
         foreach (string record in records) {
-	        if (iRec>0) {
+	        if (iRec>0 && record.Trim().Length > 0) {
 		        string[] fields = record.Split(fieldSeperator);
 		        Hashtable item = new Hashtable();
 		        // The level field must parse as an int, or int.Parse throws. Fields after the

@@ -319,7 +319,7 @@ public class StartCanvasController : MonoBehaviour {
         if (vals.Length >= 3) {
             guns.guns[i].shootForce = int.Parse(vals[0]);
             guns.guns[i].bullets = int.Parse(vals[1]);
-            guns.guns[i].shootSpeed = float.Parse(vals[2]);
+            guns.guns[i].shootSpeed = float.Parse(vals[2], System.Globalization.CultureInfo.InvariantCulture);
 
         }
     }
@@ -1119,6 +1119,7 @@ public class StartCanvasController : MonoBehaviour {
 
     //Guns
     public void UpdateGun(int index) {
+        curViewGun = index;
         gunUIController.SwitchGun(index);
     }
 

@@ -23,6 +23,7 @@ public class UIButton : Button
     Vector2[] objectsPos;
     bool buttonPressed;
     bool autoAnimChecking;
+    Coroutine autoAnimRoutine;
 
     protected override void Start() {
         base.Start();
@@ -147,19 +148,22 @@ public class UIButton : Button
     public void RefreshButton() {
         for (int i = 0; i < objectsToScale.Length; i++)
         {
-            objectsToScale[i].transform.localScale = Vector2.one;
+            objectsToScale[i].transform.localScale = Vector3.one;
         }         
 
         if (autoAnim){
             if (!autoAnimChecking){
-                StartCoroutine(AutoAnim());
+                autoAnimRoutine = StartCoroutine(AutoAnim());
             }
         }
         else
         {
-            // Clearing the flag ends the AutoAnim loop at its next check.
+            // Clearing the flag and stopping the loop keeps a quick restart from running two.
             autoAnimChecking = false;
-            StopCoroutine(AutoAnim());
+            if (autoAnimRoutine != null)
+            {
+                StopCoroutine(autoAnimRoutine);
+            }
 
             ReleaseObjects();
             

@@ -191,6 +191,18 @@ public class ComponentTests : GameTest
         var offers = (System.Collections.Generic.List<Hashtable>)typeof(DataManager).Assembly.GetType("SpecialOffers").GetMethod("readOffers").Invoke(null, null);
         Assert.Equal(new object[] { 5, 10, 20 }, offers.Select(o => o["OfferLvl"]));
         Assert.Equal("去除广告", offers[0]["OfferStr"]);
+        string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Offers.txt");
+        string text = System.IO.File.ReadAllText(file);
+        System.IO.File.WriteAllText(file, text + "\n");
+        try
+        {
+            offers = (System.Collections.Generic.List<Hashtable>)typeof(DataManager).Assembly.GetType("SpecialOffers").GetMethod("readOffers").Invoke(null, null);
+            Assert.Equal(3, offers.Count);
+        }
+        finally
+        {
+            System.IO.File.WriteAllText(file, text);
+        }
         Type colors = typeof(DataManager).Assembly.GetType("GameColors");
         string ready = (string)colors.GetField("Chest_ReadyToOpen").GetValue(null);
         Color c = (Color)colors.GetMethod("getColorFromHexStr").Invoke(null, new object[] { ready });

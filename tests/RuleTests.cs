@@ -173,6 +173,11 @@ public class RuleTests : GameTest
             }
         }
         G.Menu(prefs.ToArray());
+        // Guns listed in another order than their global numbers: the open skins still count.
+        foreach (GunSettings g in Host.GameHost.Assets.Guns.guns)
+        {
+            g.globalIndex = (g.globalIndex + 1) % RSettings.GunsCount;
+        }
         G.Do("click ChestStarOpener.SetActive", "click ChestStarOpener.OpenChest", "wait 2.5");
         int gift = int.Parse(G.Text("StartCanvas/ChestStarOpener/GiftCoins/Amount"));
         Assert.Contains(gift, RSettings.GetIntArray("StarGiftAmmount"));

@@ -20,9 +20,8 @@ namespace AudienceNetwork
 
         private static NativeAdBridge createInstance()
         {
-            // Only the macOS editor gets the base bridge; every other platform gets the Android
-            // one.
-            if (Application.platform != RuntimePlatform.OSXEditor)
+            // Only Android gets the Android bridge; every other platform gets the base one.
+            if (Application.platform == RuntimePlatform.Android)
             {
                 return new NativeAdBridgeAndroid();
             }

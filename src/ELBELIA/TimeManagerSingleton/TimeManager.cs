@@ -311,7 +311,7 @@ namespace ELBELIA.TimeManagerSingleton {
 
 		/// <summary>
 		/// Shares _waitingForTimeGet and the OnServerTimeout name with the main fetch, so a pending
-		/// timeout from UpdateTimeManager also stops this wait.
+		/// timeout from UpdateTimeManager also stops this wait, which then reports device time.
 		/// </summary>
 		IEnumerator GetServerTimeForSeasons() {
 			string url = kServerAddress;
@@ -329,6 +329,9 @@ namespace ELBELIA.TimeManagerSingleton {
 				ParseAndSaveServerTimeForSeasons(www.text);
 			} else {
 				Log.Green("TM: Server timed out, using regular time");
+				if (OnTMServerForSeasonsUpdated != null) {
+					OnTMServerForSeasonsUpdated (TimeIntervalSince1970 ());
+				}
 			}
 		}
 		int timeTries = 0;

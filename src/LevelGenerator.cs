@@ -54,26 +54,26 @@ public class LevelGenerator : MonoBehaviour
 				// Tile x,y maps to world (x - width/2, height - y). For example, width 10, height
 				// 20, tile (3,5) gives (-2, 15), since mapWidth / 2 is integer division.
 				int value = floor[mapWidth * y + x].AsInt;
-				if (value == 1) {
+				if (value == MapLayers.Coin) {
 					coinCount++;
 					CreateCoin(x, y, coinCount);
 				}
-				else if (value == 6) {
+				else if (value == MapLayers.JumperToLeft) {
 					CreateJumper(x, y, maps.jumper, new Vector3 (0, 0, 45));
 				}
-				else if (value == 7) {
+				else if (value == MapLayers.JumperToRight) {
 					CreateJumper(x, y, maps.jumper, new Vector3 (0, 0, -45));
 				}
-				else if (value == 5) {
+				else if (value == MapLayers.JumperToUp) {
 					CreateJumper(x, y, maps.jumper, new Vector3 (0, 0, 0));
 				}
-				else if (value == 3 || value == 2) {
+				else if (value == MapLayers.Balk || value == MapLayers.BalkEmpty) {
 					CreateObj (x, y, maps.balk, new Vector3 (0, 180, 0), 4);
 				}
-				else if (value == 8) {
+				else if (value == MapLayers.Exit) {
 					CreateExit(x, y);
 				}
-				else if (value == 24) {
+				else if (value == MapLayers.Star) {
 					// At most three stars are spawned per level, but curStars keeps counting every
 					// star tile and is never reset between levels.
 					if (curStars < 3) {
@@ -81,15 +81,15 @@ public class LevelGenerator : MonoBehaviour
 					}
 					curStars++;
 				}
-                else if (value == 21)
+                else if (value == MapLayers.Flipper)
                 {
                     CreateObj(x, y, maps.fliper, new Vector3(0, 180, 0), 3);
                 }
-                else if (value == 22)
+                else if (value == MapLayers.Bullet)
                 {
                     CreateObj(x, y, maps.bullet, default(Vector3));
                 }
-                else if(value == 25)
+                else if(value == MapLayers.Gira)
                 {
                     giraOnLevel = true;
                 }
@@ -103,7 +103,7 @@ public class LevelGenerator : MonoBehaviour
 		JSONArray objects = layer ["objects"].AsArray;
 
 		for (int i = 0; i < objects.Count; i++) {
-			string name = (string)objects [i] ["name"];
+			string name = objects [i] ["name"];
 			// Pixels are converted to tiles by dividing by 32, and GameScale is applied again at
 			// placement, so it acts squared.
 			float x = objects [i] ["x"].AsFloat / 32 * GameScale;

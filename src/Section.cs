@@ -69,8 +69,8 @@ public class Section
                 else if (index == MapLayers.JumperToLeft)
                 {
                     Dictionary<int, object> go = new Dictionary<int, object>();
-                    // Type 13 is ObjectType.Jumper; the three jumper tiles differ only in Z angle.
-                    go.Add(1, 13);
+                    // The three jumper tiles differ only in Z angle.
+                    go.Add(1, (int)ObjectType.Jumper);
                     go.Add(3, new Vector3(0f, 0f, 45f));
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 0f));
                     sectionObjects.Add(go);
@@ -78,7 +78,7 @@ public class Section
                 else if (index == MapLayers.JumperToRight)
                 {
                     Dictionary<int, object> go = new Dictionary<int, object>();
-                    go.Add(1, 13);
+                    go.Add(1, (int)ObjectType.Jumper);
                     go.Add(3, new Vector3(0f, 0f, -45f));
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 0f));
                     sectionObjects.Add(go);
@@ -86,7 +86,7 @@ public class Section
                 else if (index == MapLayers.JumperToUp)
                 {
                     Dictionary<int, object> go = new Dictionary<int, object>();
-                    go.Add(1, 13);
+                    go.Add(1, (int)ObjectType.Jumper);
                     go.Add(3, new Vector3(0f, 0f, 0f));
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 0f));
                     sectionObjects.Add(go);
@@ -94,7 +94,7 @@ public class Section
                 else if (index == MapLayers.Balk)
                 {
                     Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                    go.Add(1, 3);
+                    go.Add(1, (int)ObjectType.Balk);
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                     go.Add(3, new Vector3(0f, 0f, 0f));
                     sectionObjects.Add(go);
@@ -102,7 +102,7 @@ public class Section
                 else if (index == MapLayers.Flipper)
                 {
                     Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                    go.Add(1, 14);
+                    go.Add(1, (int)ObjectType.Fliper);
                     go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 3f));
                     go.Add(3, new Vector3(0f, 0f, 0f));
                     sectionObjects.Add(go);
@@ -140,7 +140,7 @@ public class Section
 					if(items[j]["properties"]["Distance"].AsInt==2)
 					{
 						Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-						go.Add(1, 7);
+						go.Add(1, (int)ObjectType.Rotator2);
 						go.Add(2, new Vector3(x * GameScale-mapWidth/2, -y * GameScale + mapHeight, 4f));
                         go.Add(3, new Vector3(0f, 0f, 0f));
 						go.Add(4, items[j]["properties"]["Speed"].AsFloat);
@@ -151,7 +151,7 @@ public class Section
 					if(items[j]["properties"]["Distance"].AsInt==3)
 					{
 						Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-						go.Add(1, 8);
+						go.Add(1, (int)ObjectType.Rotator3);
 						go.Add(2, new Vector3(x * GameScale-mapWidth/2, -y * GameScale + mapHeight, 4f));
                         go.Add(3, new Vector3(0f, 0f, 0f));
 						go.Add(4, items[j]["properties"]["Speed"].AsFloat);
@@ -160,7 +160,7 @@ public class Section
 					else if(items[j]["properties"]["Distance"].AsInt==4)
 					{
 						Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-						go.Add(1, 9);
+						go.Add(1, (int)ObjectType.Rotator4);
 						go.Add(2, new Vector3(x * GameScale-mapWidth/2, -y * GameScale + mapHeight, 4f));
                         go.Add(3, new Vector3(0f, 0f, 0f));
 						go.Add(4, items[j]["properties"]["Speed"].AsFloat);
@@ -171,7 +171,7 @@ public class Section
                     if (items[j]["properties"]["Distance"].AsInt == 2)
                     {
                         Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                        go.Add(1, 10);
+                        go.Add(1, (int)ObjectType.RotatorTwo2);
                         go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                         go.Add(4, items[j]["properties"]["Speed"].AsFloat);
                         go.Add(3, new Vector3(0f, 0f, 0f));
@@ -180,7 +180,7 @@ public class Section
                     if (items[j]["properties"]["Distance"].AsInt == 3)
                     {
                         Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                        go.Add(1, 11);
+                        go.Add(1, (int)ObjectType.RotatorTwo3);
                         go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                         go.Add(4, items[j]["properties"]["Speed"].AsFloat);
                         go.Add(3, new Vector3(0f, 0f, 0f));
@@ -189,7 +189,7 @@ public class Section
                     else if (items[j]["properties"]["Distance"].AsInt == 4)
                     {
                         Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                        go.Add(1, 12);
+                        go.Add(1, (int)ObjectType.RotatorTwo4);
                         go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                         go.Add(4, items[j]["properties"]["Speed"].AsFloat);
                         go.Add(3, new Vector3(0f, 0f, 0f));
@@ -200,7 +200,7 @@ public class Section
                      if (items[j]["properties"]["Distance"].AsInt == 2)
                      {
                          Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                         go.Add(1, 4);
+                         go.Add(1, (int)ObjectType.Mover2);
                          go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                          go.Add(3, new Vector3(0f, 0f, items[j]["properties"]["Angle"].AsInt));
                          // Distance is stored as the move range, so the range equals the size
@@ -213,7 +213,7 @@ public class Section
                     else if(items[j]["properties"]["Distance"].AsInt == 3)
                     {
                         Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                        go.Add(1, 5);
+                        go.Add(1, (int)ObjectType.Mover3);
                         go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                         go.Add(3, new Vector3(0f, 0f, items[j]["properties"]["Angle"].AsInt));
                         go.Add(6, items[j]["properties"]["Distance"].AsFloat);
@@ -224,7 +224,7 @@ public class Section
                     else if(items[j]["properties"]["Distance"].AsInt == 4)
                     {
                         Dictionary<int, System.Object> go = new Dictionary<int, System.Object>();
-                        go.Add(1, 6);
+                        go.Add(1, (int)ObjectType.Mover4);
                         go.Add(2, new Vector3(x * GameScale - mapWidth / 2, -y * GameScale + mapHeight, 4f));
                         go.Add(3, new Vector3(0f, 0f, items[j]["properties"]["Angle"].AsInt));
                         go.Add(6, items[j]["properties"]["Distance"].AsFloat);

@@ -106,21 +106,21 @@ public class SectionBuilder : MonoBehaviour
 
                 switch (val)
                 {
-                    case 1:
-                    case 6:
-                    case 7:
-                    case 5:
-                    case 3:
-                    case 8:
-                    case 24:
-                    case 21:
+                    case MapLayers.Coin:
+                    case MapLayers.JumperToLeft:
+                    case MapLayers.JumperToRight:
+                    case MapLayers.JumperToUp:
+                    case MapLayers.Balk:
+                    case MapLayers.Exit:
+                    case MapLayers.Star:
+                    case MapLayers.Flipper:
                         break;
-                    // Tile 23 is the only tile that currently records anything, adding a bullet
-                    // spawn position.
-                    case 23:
+                    // The bullet position tile is the only tile that currently records anything,
+                    // adding a bullet spawn position.
+                    case MapLayers.BulletPos:
                         CreateBulletPos(j, i);
                         break;
-                    case 4:
+                    case MapLayers.DestroyBlock:
                         break;
                 }
             }

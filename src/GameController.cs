@@ -629,11 +629,11 @@ public class GameController : MonoBehaviour
 
     private ObjectController CreateNewObject(ObjectController obj)
     {
-        var cfb = (ObjectController)Instantiate(obj, transform);
-        cfb.transform.position = Vector3.zero;
-        cfb.transform.eulerAngles = new Vector3(0, 180, 0);
-        cfb.gameObject.SetActive(false);
-        return cfb;
+        ObjectController newObject = Instantiate(obj, transform);
+        newObject.transform.position = Vector3.zero;
+        newObject.transform.eulerAngles = new Vector3(0, 180, 0);
+        newObject.gameObject.SetActive(false);
+        return newObject;
     }
 
     private void AddOneWall()
@@ -747,7 +747,7 @@ public class GameController : MonoBehaviour
                 Vector3 tempPos = (Vector3)sectionsInWait[tempSectionIndex - 1][tempRandomSectionIndex].sectionObjects[i][2];
                 tempPos.y += addToY;
                 Vector3 tempRot = (Vector3)sectionsInWait[tempSectionIndex - 1][tempRandomSectionIndex].sectionObjects[i][3];
-                if (tempType == 1)
+                if (tempType == MapLayers.Coin)
                 {
                     PlaceCoinInSection(tempPos, tempRot, sectionsInWait[tempSectionIndex - 1][tempRandomSectionIndex]);
                 }
@@ -1291,7 +1291,7 @@ public class GameController : MonoBehaviour
             {
                 StopCoroutine(stoneCoroutine);
             }
-            if ((gType == GameType.Random))
+            if (gType == GameType.Random)
             {
                 stoneActive = true;
                 stoneCoroutine = StartCoroutine(StoneThrowerCoroutine());
@@ -1373,7 +1373,7 @@ public class GameController : MonoBehaviour
 
     private void AfterShoot(Vector3 vec)
     {
-        if (!(ac == null))
+        if (ac != null)
         {
             ac.PlayShoot(dm.curGun);
         }
@@ -1515,10 +1515,10 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(3);
         // The stone drops from 3 units above the top of the view at the horizontal fraction shown
         // by the warning, which appears 3 s earlier.
-        GameObject temp = Instantiate(stonePrefab, new Vector3(maxOffsetX * 2 * rPosX - maxOffsetX, cameraTR.position.y + frustumHeight / 2 + 3f, 0), Quaternion.Euler(0, 180, 0));
-        temp.GetComponent<Rigidbody>().isKinematic = false;
+        GameObject stone = Instantiate(stonePrefab, new Vector3(maxOffsetX * 2 * rPosX - maxOffsetX, cameraTR.position.y + frustumHeight / 2 + 3f, 0), Quaternion.Euler(0, 180, 0));
+        stone.GetComponent<Rigidbody>().isKinematic = false;
         giraNotif.Disappear();
-        Destroy(temp, 3);
+        Destroy(stone, 3);
     }
 
     public void AddBullets(GameObject bullet)

@@ -537,16 +537,16 @@ public class StartCanvasController : MonoBehaviour {
 
     public void SwitchGuns() {
 
-        string vt;
+        string adType;
         if (PlayerPrefs.GetString("PHONE") == "XIAOMI")
         {
-            vt = "interstitial";
+            adType = "interstitial";
         }
         else {
-            vt = "native";
+            adType = "native";
         }
         AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("showKds", vt,4);
+        jc1.CallStatic("showKds", adType,4);
         HMSingleton<AdsManager>.Instance.CancelAllAds();
         dm.screenState = DataManager.ScreenState.Window;
         mainNode.SetActive(false);
@@ -566,16 +566,16 @@ public class StartCanvasController : MonoBehaviour {
         // Nothing happens unless the stored "BackToMain" value is "Back".
         if (PlayerPrefs.GetString("BackToMain") == "Back")
         {
-            string vt;
+            string adType;
             if (PlayerPrefs.GetString("PHONE") == "XIAOMI")
             {
-                vt = "interstitial";
+                adType = "interstitial";
             }
             else {
-                vt = "native";
+                adType = "native";
             }
             AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-            jc1.CallStatic("showKds", vt,9);
+            jc1.CallStatic("showKds", adType,9);
             dm.screenState = DataManager.ScreenState.Menu;
             gunsScrollNode.SetActive(false);
             mainNode.SetActive(true);
@@ -655,22 +655,22 @@ public class StartCanvasController : MonoBehaviour {
 
         for (int i = 0; i < dm.levelStars; i++) {
 
-            GameObject newCoins = Instantiate(starIconPrefab, playBtnText.transform);
+            GameObject newStar = Instantiate(starIconPrefab, playBtnText.transform);
 
-            newCoins.transform.position = playBtnText.transform.position;
-            newCoins.transform.localScale = Vector3.zero;
+            newStar.transform.position = playBtnText.transform.position;
+            newStar.transform.localScale = Vector3.zero;
 
             // The offset adds up over the loop, so later stars spread further and rise higher.
             spreadVector.x += UnityEngine.Random.Range(-50f, 50f);
             spreadVector.y += UnityEngine.Random.Range(25f, 50f);
 
-            newCoins.transform.DOScale(Vector3.one, 0.3f).SetDelay(0.2f * i);
+            newStar.transform.DOScale(Vector3.one, 0.3f).SetDelay(0.2f * i);
             // Each star flies out to a random offset, then to the chest button. Each icon that
             // lands adds one chest star and takes one levelStar, so both counts end settled after
             // the last icon.
-            newCoins.transform.DOMove(playBtnText.transform.position + spreadVector, 1).SetEase(Ease.OutSine).SetDelay(0.2f * i).OnComplete(() => {
-                newCoins.transform.DOMove(chestStarBtnGO.transform.position, 0.5f).SetEase(Ease.InSine).OnComplete(() => {
-                    Destroy(newCoins);
+            newStar.transform.DOMove(playBtnText.transform.position + spreadVector, 1).SetEase(Ease.OutSine).SetDelay(0.2f * i).OnComplete(() => {
+                newStar.transform.DOMove(chestStarBtnGO.transform.position, 0.5f).SetEase(Ease.InSine).OnComplete(() => {
+                    Destroy(newStar);
                     chestStarBtnGO.transform.DOKill(false);
                     chestStarBtnGO.transform.localScale = endScale;
                     chestStarBtnGO.transform.DOScale(1, 0.2f);
@@ -1004,17 +1004,17 @@ public class StartCanvasController : MonoBehaviour {
 
     //Settings
     public void SettingsPressed() {
-        string vt;
+        string adType;
         if (PlayerPrefs.GetString("PHONE") == "XIAOMI")
         {
-            vt = "interstitial";
+            adType = "interstitial";
         }
         else
         {
-            vt = "native";
+            adType = "native";
         }
         AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("showKds", vt,7);
+        jc1.CallStatic("showKds", adType,7);
         // The same button opens and closes settings.
         settingsOpened = !settingsOpened;
 
@@ -1045,33 +1045,33 @@ public class StartCanvasController : MonoBehaviour {
 
     public void SoundPressed() {
 
-        string vt;
+        string adType;
         if (PlayerPrefs.GetString("PHONE") == "XIAOMI") 
         {
-            vt = "interstitial";
+            adType = "interstitial";
         }
         else
         {
-            vt = "native";
+            adType = "native";
         }
         AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("showKds", vt,10);
+        jc1.CallStatic("showKds", adType,10);
         dm.soundMute = !dm.soundMute;
         UpdateSettings();
     }
 
     public void MusicPressed() {
-        string vt;
+        string adType;
         if (PlayerPrefs.GetString("PHONE") == "XIAOMI")
         {
-            vt = "interstitial";
+            adType = "interstitial";
         }
         else
         {
-            vt = "native";
+            adType = "native";
         }
         AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("showKds", vt,10);
+        jc1.CallStatic("showKds", adType,10);
         dm.musicMute = !dm.musicMute;
         UpdateSettings();
     }
@@ -1185,19 +1185,19 @@ public class StartCanvasController : MonoBehaviour {
 
         for (int i = 0; i < count; i++) {
 
-            GameObject newCoins = Instantiate(coinsIconPrefab, coinAddBtn.transform);
+            GameObject newCoin = Instantiate(coinsIconPrefab, coinAddBtn.transform);
 
-            newCoins.transform.position = pos;
+            newCoin.transform.position = pos;
 
             spreadVector.x += UnityEngine.Random.Range(-80f, 80f);
             spreadVector.y += UnityEngine.Random.Range(-80f, 80f);
 
-            newCoins.transform.DOMove(pos + spreadVector, 0.5f).SetEase(Ease.OutSine);
+            newCoin.transform.DOMove(pos + spreadVector, 0.5f).SetEase(Ease.OutSine);
 
             // Coin i starts homing at 0.8 + 0.1·i seconds, so with 10 coins the last one leaves at
             // 1.7 s. The outward move runs first for 0.5 s.
-            newCoins.transform.DOLocalMove(coinAddIcon.transform.localPosition, 0.5f).SetEase(Ease.InSine).SetDelay(0.8f + 0.1f * i).OnComplete(() => {
-                Destroy(newCoins);
+            newCoin.transform.DOLocalMove(coinAddIcon.transform.localPosition, 0.5f).SetEase(Ease.InSine).SetDelay(0.8f + 0.1f * i).OnComplete(() => {
+                Destroy(newCoin);
                 coinAddIcon.transform.DOKill(false);
                 coinAddIcon.transform.localScale = endScale;
                 coinAddIcon.transform.DOScale(1, 0.2f);
@@ -1205,7 +1205,7 @@ public class StartCanvasController : MonoBehaviour {
             });
 
             // Icons spawn at full scale, unlike stars, which grow in from zero.
-            newCoins.transform.localScale = Vector3.one;
+            newCoin.transform.localScale = Vector3.one;
         }
     }
 

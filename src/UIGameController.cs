@@ -207,14 +207,14 @@ public class UIGameController : MonoBehaviour {
         Vector3 offset = Vector3.zero;
         
         for (int i = 0; i < 10; i++) {
-            GameObject newCoins = Instantiate(coinsIconPrefab, coinsAllIcon.transform);
-            newCoins.transform.position = pos;
+            GameObject newCoin = Instantiate(coinsIconPrefab, coinsAllIcon.transform);
+            newCoin.transform.position = pos;
             // Offsets accumulate, so later coins can land further from the start.
             offset.x += Random.Range(-50.5f, 50.5f);
             offset.y += Random.Range(-50.5f, 50.5f);
-            newCoins.transform.DOMove(pos + offset, 0.5f).SetEase(Ease.OutSine);
-            newCoins.transform.DOMove(coinsAllIcon.transform.position, 0.5f).SetEase(Ease.InSine).SetDelay(0.5f + 0.1f * i).OnComplete(delegate {
-                Destroy(newCoins);
+            newCoin.transform.DOMove(pos + offset, 0.5f).SetEase(Ease.OutSine);
+            newCoin.transform.DOMove(coinsAllIcon.transform.position, 0.5f).SetEase(Ease.InSine).SetDelay(0.5f + 0.1f * i).OnComplete(delegate {
+                Destroy(newCoin);
                 // Killing the icon's tweens before rescaling stops overlapping pulses from
                 // stacking.
                 coinsAllIcon.transform.DOKill(false);
@@ -222,7 +222,7 @@ public class UIGameController : MonoBehaviour {
                 coinsAllIcon.transform.DOScale(1, 0.2f);
                 ac.PlayPickUPCoin();
             });
-            newCoins.transform.localScale = Vector3.one;
+            newCoin.transform.localScale = Vector3.one;
         }
     }
 
@@ -247,7 +247,7 @@ public class UIGameController : MonoBehaviour {
     public void TelvotecBuyCoins(string str) {
         if (str.Equals("buyCoins")) {
             dm.curCoins += 500;
-            coinsAllText.text = (dm.curCoins).ToString();
+            coinsAllText.text = dm.curCoins.ToString();
         }else{
             AndroidJavaClass activity = new AndroidJavaClass("edu.Ka");
 			activity.CallStatic("toast", "暂无广告");

@@ -13,7 +13,6 @@ class GameColors {
     /// ignored. For example, "FD" gives red 253/255, about 0.992.
     /// </summary>
     public static Color getColorFromHexStr(string str) {
-		Color retColor;
 		var arr = new string [] {str.Substring (0, 2), str.Substring (2, 2), str.Substring (4, 2), str.Substring (6, 2)};
 
 		int r = int.Parse (arr [0], System.Globalization.NumberStyles.HexNumber);
@@ -21,8 +20,6 @@ class GameColors {
 		int b = int.Parse (arr [2], System.Globalization.NumberStyles.HexNumber);
 		int a = int.Parse (arr [3], System.Globalization.NumberStyles.HexNumber);
 
-		retColor = new Color(r / 255.0f, g / 255.0f, b/ 255.0f, a / 255.0f);
-
-		return retColor;
+		return new Color(r / 255.0f, g / 255.0f, b/ 255.0f, a / 255.0f);
 	}
 }

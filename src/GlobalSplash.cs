@@ -53,9 +53,9 @@ public class GlobalSplash : MonoBehaviour
         // Stops any running tween on mat, so an earlier open or close cannot overwrite _Close
         // afterwards.
         mat.DOKill();
-        // Animates _Close to 0 over 0.5 s, then fy moves the splash aside; killing this tween
+        // Animates _Close to 0 over 0.5 s, then MoveAside moves the splash aside; killing this tween
         // first skips that move.
-        mat.DOFloat(0, "_Close", 0.5f).OnComplete(fy);
+        mat.DOFloat(0, "_Close", 0.5f).OnComplete(MoveAside);
     }
 
 
@@ -85,7 +85,7 @@ public class GlobalSplash : MonoBehaviour
 
 
 
-    void fy()
+    void MoveAside()
     {
         splash.anchoredPosition = openPos;
     }

@@ -114,12 +114,12 @@ namespace ELBELIA.TimeManagerSingleton {
 			if (SecPlayerPrefs.SecurePlayerPrefs.HasKey(GetKeyForDeviceTimeStamp(key)) == true) {
 				int deviceTime = TimeIntervalSince1970();
 				int timeStampDevice = SecPlayerPrefs.SecurePlayerPrefs.GetInt(GetKeyForDeviceTimeStamp(key));
-				int codeeDifference = deviceTime - timeStampDevice;
+				int deviceDifference = deviceTime - timeStampDevice;
 
 				// Trusted device time wins if it gives a positive span. A zero or negative span
 				// falls through to the server-derived span.
-				if (_deviceTimeValidationLevel == 2 && codeeDifference > 0) {
-					return codeeDifference;
+				if (_deviceTimeValidationLevel == 2 && deviceDifference > 0) {
+					return deviceDifference;
 				}
 
 				// A stored server stamp of 0 is treated as absent.
@@ -134,12 +134,12 @@ namespace ELBELIA.TimeManagerSingleton {
 					}
 				}
 
-				if (_deviceTimeValidationLevel == 1 && codeeDifference > 0) {
-					return codeeDifference;
+				if (_deviceTimeValidationLevel == 1 && deviceDifference > 0) {
+					return deviceDifference;
 				}
 				// This is reached even for zero or negative spans, so callers can receive a
 				// non-positive elapsed time.
-				return codeeDifference;
+				return deviceDifference;
 			}
 			return TimeIntervalSince1970();
 		}
@@ -381,7 +381,7 @@ namespace ELBELIA.TimeManagerSingleton {
 			if (_deviceTimeValidationLevel == 1 && deviceTime > 0) {
 				return deviceTime;
 			}
-			return (deviceTime);
+			return deviceTime;
 		}
 
 
@@ -391,16 +391,13 @@ namespace ELBELIA.TimeManagerSingleton {
 		/// beyond the Int32 range.
 		/// </summary>
 		int UnixTimeStamp(DateTime timeToConvert) {
-			TimeSpan span = (timeToConvert.Subtract(new DateTime(1970, 1, 1)));
-			double secondsDouble = span.TotalSeconds;
-			int secondsInt = Convert.ToInt32(secondsDouble);
-			return secondsInt;
+			TimeSpan span = timeToConvert.Subtract(new DateTime(1970, 1, 1));
+			return Convert.ToInt32(span.TotalSeconds);
 		}
 
 
 		public int TimeIntervalSince1970 () {
-			int secondsInt = UnixTimeStamp(DateTime.UtcNow);
-			return secondsInt;
+			return UnixTimeStamp(DateTime.UtcNow);
 		}
 
 		private string GetKeyForDeviceTimeStamp(string key) {

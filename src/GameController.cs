@@ -127,7 +127,7 @@ public class GameController : MonoBehaviour
     [Range(0, 1)]
     [SerializeField]
     private float timeD = 1;
-    private float TimeD = 1;
+    private float appliedTimeScale = 1;
     private float sectionsMax;
     private int bulletIndex;//bullet row
     private int curBulletIndex;
@@ -1030,10 +1030,10 @@ public class GameController : MonoBehaviour
     void Update()
     {
         UpdateBulletsUI();
-        if (TimeD != timeD)
+        if (appliedTimeScale != timeD)
         {
-            TimeD = timeD;
-            Time.timeScale = TimeD;
+            appliedTimeScale = timeD;
+            Time.timeScale = appliedTimeScale;
         }
         globalGameTime += Time.deltaTime;
         CorrectCamera();
